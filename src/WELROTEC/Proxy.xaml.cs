@@ -199,7 +199,7 @@ namespace WELROTEC
         {
             // The listing comes back as one string of file paths joined by '?'. Each file is
             // decoded into a fresh <Vhosts> document before its vhost_name is read.
-            var kin = RALREMEX.Internal.Nginx_Method.VhostsSelect(_QueueServer.Nginx_Dir + "vhosts\\", true).Split(Convert.ToChar("?"));
+            var kin = RALREMEX.Internal.Nginx_Method.VhostsSelect(_QueueServer.Nginx_Dir + "vhosts\\", true).Split(Convert.ToChar("?"), StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < kin.Length; i++)
             {
                 var kont = kin[i];
@@ -316,6 +316,37 @@ namespace WELROTEC
             DeleteInfo("0");
             TestInfo();
             Reset.Visibility = Visibility.Collapsed;
+        }
+
+        bool isDomain(string domains, string confFolder)
+        {
+            // Each comma-separated name must be a well-formed domain name; "*." may lead.
+            foreach (string name in domains.Split(','))
+            {
+                if (!Regex.IsMatch(name, @"^(\*\.)?([A-Za-z0-9]([A-Za-z0-9-]{0,61}[A-Za-z0-9])?\.)+[A-Za-z0-9]([A-Za-z0-9-]{0,61}[A-Za-z0-9])?$"))
+                    return false;
+            }
+            return true;
+        }
+
+        string vhosts_domain(string folder)
+        {
+            // The folder as VAHosts lists it: without the install folder in front.
+            string root = _QueueServer.RALREMEX_Dir;
+            folder = folder.Replace("\\", "/");
+            return folder.StartsWith(root) ? folder.Substring(root.Length) : folder;
+        }
+
+        void CancelOrder(string server, string folder)
+        {
+            string dir = String.Format("{0}/{1}/{2}", _QueueServer.RALREMEX_Dir, server, folder);
+            if (!Directory.Exists(dir))
+                Directory.CreateDirectory(dir);
+        }
+
+        static void CodeDecode(XmlDocument xml, string file)
+        {
+            xml.Save(file);
         }
 
         void PatchInfo(object value, RoutedEventArgs b)

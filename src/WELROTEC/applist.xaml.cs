@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,14 +12,13 @@ namespace WELROTEC
         static object m_ObjectServer;
         object procServer;
         internal object path;
-        internal object custpath;
         internal object apply;
         internal object scrollviewernfo;
-        internal object textinfo;
         bool eventAccount = false;
 
         public streams()
         {
+            InitializeComponent();
             CommInfo(MapInfo(425,729,786), new DatabaseInfo(ObtainInfo));
             ResultGlobal();
 
@@ -27,7 +27,7 @@ namespace WELROTEC
         void InstantiateInfo(object res, RoutedEventArgs connection)
         {
             apply = TCvalid.validTC(textinfo, "Please enter the target name suffix \nuring directory!", token.INFO);
-            EncodingInfo();
+            ValidateInfo();
         }
         void ValidateInfo()
         {
@@ -35,8 +35,8 @@ namespace WELROTEC
             if (apply.Equals(false))
             {
                 XmlInfo();
-                // Info.path takes the string form of textinfo at the moment of the call.
-                Info.path = textinfo.ToString();
+                // Info.path takes the text of textinfo at the moment of the call.
+                Info.path = textinfo.Text;
             }
 
         }
@@ -47,12 +47,35 @@ namespace WELROTEC
             if (m_ObjectServer != null && !(var1.Equals(textinfo)))
             {
                 PrintInfo();
-                EncodingInfo();
+                ValidateInfo();
             }
         }
         void PushInfo(object key, EventArgs result)
         {
             
+        }
+        void PrintInfo()
+        {
+            apply = TCvalid.validTC(textinfo, "Please enter the target name suffix \nuring directory!", token.INFO);
+        }
+        void SizeInfo()
+        {
+            apply = TCvalid.validTC(custpath, "Please enter the custom path!", token.INFO);
+        }
+        void XmlInfo()
+        {
+            textinfo.Text = textinfo.Text.Trim();
+        }
+        void TestInfo(object box)
+        {
+            if (!Directory.Exists(((TextBox)box).Text))
+                Directory.CreateDirectory(((TextBox)box).Text);
+        }
+        void QueueInfo(object box, string name)
+        {
+            // Without a name there is no sub-folder to make.
+            if (name != null)
+                Directory.CreateDirectory(Path.Combine(((TextBox)box).Text, name));
         }
         void QueryInfo(object i, RoutedEventArgs reg)
         {
@@ -63,7 +86,7 @@ namespace WELROTEC
             {
                 TestInfo(custpath);
                 QueueInfo(custpath, NodeInfo(HideInfo(), typeof(string)) as string);
-                Info.custpath = custpath.ToString();
+                Info.custpath = custpath.Text;
                 artusit.Visibility = Visibility.Hidden;
             }
 

@@ -19,9 +19,6 @@ namespace WELROTEC
         object _DescriptorAccount;
         object mockAccount;
 
-        internal ListView hosts_list;
-        internal TextBox IP;
-        internal TextBox domain;
         internal object add;
         internal object save;
         internal object Info_txt;
@@ -32,13 +29,13 @@ namespace WELROTEC
 
         public hosts()
         {
-            
+            InitializeComponent();
 
         }
 
         void LoginInfo(object def, RoutedEventArgs visitor)
         {
-            CheckInfo.addDispatcher();
+            AddInfo();
 
         }
         void AddInfo()
@@ -99,6 +96,7 @@ namespace WELROTEC
                         ListViewItemType lst = new ListViewItemType { IPs = IPp, domains = domainss };
                         mockAccount = (NodeInfo(HideInfo(), typeof(ListViewItemType)));
                         InvokeDispatcher();
+                        hosts_list.Items.Add(new ListViewItem { Content = lst });
                     }
                 }
 
@@ -117,6 +115,17 @@ namespace WELROTEC
                 ReadInfo();
             }
 
+        }
+        void WriteInfo()
+        {
+            _DescriptorAccount = File.ReadAllText(Environment.SystemDirectory + @"\drivers\etc\hosts");
+        }
+        void ReadInfo()
+        {
+            while (hosts_list.SelectedItems.Count != 0)
+            {
+                hosts_list.Items.Remove(hosts_list.SelectedItems[0]);
+            }
         }
         void RevertInfo(object spec, MouseButtonEventArgs pol)
         {

@@ -1,0 +1,7 @@
+namespace WELROTEC
+{
+    public enum token
+    {
+        INFO
+    }
+}

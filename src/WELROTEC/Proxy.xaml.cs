@@ -40,7 +40,7 @@ namespace WELROTEC
         void TestInfo()
         {
             vhost_name.Text = "localhost";
-            vhost_domain.Text = _QueueServer.RALREMEX_Dir + "Nginx\\vhosts\\web";
+            vhost_domain.Text = _QueueServer.RALREMEX_Dir + "\\Nginx\\vhosts\\web";
             vhost_alias.Text = "*";
         }
 
@@ -84,7 +84,7 @@ namespace WELROTEC
             // A site folder inside the install directory counts as an existing host, so Modify is
             // offered; any other folder is offered as a new save. The "Vhosts" view always forces
             // Modify.
-            if (vhost_domain.Text.IndexOf(_QueueServer.RALREMEX_Dir) >= 0)
+            if (vhost_domain.Text.Replace("\\", "/").IndexOf(_QueueServer.RALREMEX_Dir) >= 0)
             {
                 Modify.Visibility = Visibility.Visible;
                 ASave.Visibility = Visibility.Collapsed;
@@ -234,7 +234,7 @@ namespace WELROTEC
         {
             _QueueServer = new Valid()
             {
-                Nginx_Dir = String.Format(@"{0}Nginx\", Directory.GetCurrentDirectory()),
+                Nginx_Dir = String.Format(@"{0}\Nginx\", Directory.GetCurrentDirectory()),
                 RALREMEX_Dir = String.Format(@"{0}", Directory.GetCurrentDirectory()),
                 vhost_name = vhost_name.Text,
                 proxy_timeout = proxy_timeout.Text,
@@ -425,8 +425,8 @@ namespace WELROTEC
                 #endregion "服务器第一运行时，删除配置文件。"
 
                 // logXml
-                _QueueServer.ProxyXml.DocumentElement.SelectNodes("add")[4].SetAttribute("value", _QueueServer.RALREMEX_Dir + "Internal/append/page/logs/" + vhost_name.Text + "_error.html");
-                _QueueServer.ProxyXml.DocumentElement.SelectNodes("add")[5].SetAttribute("value", _QueueServer.RALREMEX_Dir + "Internal/append/page/logs/" + vhost_name.Text + "_access.html");
+                _QueueServer.ProxyXml.DocumentElement.SelectNodes("add")[4].SetAttribute("value", _QueueServer.RALREMEX_Dir + "/Internal/append/page/logs/" + vhost_name.Text + "_error.html");
+                _QueueServer.ProxyXml.DocumentElement.SelectNodes("add")[5].SetAttribute("value", _QueueServer.RALREMEX_Dir + "/Internal/append/page/logs/" + vhost_name.Text + "_access.html");
 
                 _QueueServer.ProxyXml.Save(ConfigurationManager.AppSettings["LogPath"] + "WELROTEC.lk");
 

@@ -31,6 +31,7 @@ namespace RALREMEX.Tests
                 var name = (XmlElement)document.SelectNodes("//Vhosts/add")[0];
                 Assert.Equal("vhost_name", name.GetAttribute("key"));
                 Assert.Equal("site", name.GetAttribute("value"));
+                Assert.Equal(Path.Combine(Directory.GetCurrentDirectory(), "Nginx", "vhosts", "site"), Nginx_Method.VhostsDirectory("site", false));
             }
             finally
             {

@@ -23,7 +23,7 @@ namespace RALREMEX.Internal
         /// </summary>
         public static string VhostsDirectory(string name, bool create)
         {
-            string folder = String.Format(@"{0}Nginx\vhosts\{1}", Directory.GetCurrentDirectory(), name);
+            string folder = Path.Combine(Directory.GetCurrentDirectory(), "Nginx", "vhosts", name);
             if (create && !Directory.Exists(folder))
                 Directory.CreateDirectory(folder);
             return folder;

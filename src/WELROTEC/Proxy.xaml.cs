@@ -199,18 +199,18 @@ namespace WELROTEC
         {
             // The listing comes back as one string of file paths joined by '?'. Each file is
             // decoded into a fresh <Vhosts> document before its vhost_name is read.
-            var kin = RALREMEX.Internal.Nginx_Method.VhostsSelect(_QueueServer.Nginx_Dir + "vhosts\\", true).Split(Convert.ToChar("?"), StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < kin.Length; i++)
+            var files = RALREMEX.Internal.Nginx_Method.VhostsSelect(_QueueServer.Nginx_Dir + "vhosts\\", true).Split(Convert.ToChar("?"), StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < files.Length; i++)
             {
-                var kont = kin[i];
-                XmlDocument memoryStream = new XmlDocument();
-                memoryStream.AppendChild(memoryStream.CreateXmlDeclaration("1.0", "utf-8", "yes"));
-                var l = memoryStream.CreateElement("Vhosts");
-                memoryStream.AppendChild(l);
-                RALREMEX_Grammar.Decode(File.ReadAllBytes(kont), ref memoryStream);
+                var file = files[i];
+                XmlDocument document = new XmlDocument();
+                document.AppendChild(document.CreateXmlDeclaration("1.0", "utf-8", "yes"));
+                var root = document.CreateElement("Vhosts");
+                document.AppendChild(root);
+                RALREMEX_Grammar.Decode(File.ReadAllBytes(file), ref document);
 
                 var kname = "";
-                foreach (XmlElement k in memoryStream.SelectNodes("//Vhosts/add"))
+                foreach (XmlElement k in document.SelectNodes("//Vhosts/add"))
                 {
                     switch (k.GetAttribute("key"))
                     {
@@ -344,7 +344,7 @@ namespace WELROTEC
                 Directory.CreateDirectory(dir);
         }
 
-        static void CodeDecode(XmlDocument xml, string file)
+        static void SaveHost(XmlDocument xml, string file)
         {
             xml.Save(file);
         }
@@ -413,8 +413,8 @@ namespace WELROTEC
                     Directory.CreateDirectory(_QueueServer.Nginx_Dir + "vhosts\\");
                 // A new GUID prefix makes every save produce a new file, so saving the same name
                 // twice leaves two files. The name after '_' is what appears on disk.
-                string XmlRead = _QueueServer.Nginx_Dir + "vhosts\\" + Guid.NewGuid() + "_" + vhost_name.Text + ".vs";
-                CodeDecode(_QueueServer.ProxyXml, XmlRead);
+                string hostFile = _QueueServer.Nginx_Dir + "vhosts\\" + Guid.NewGuid() + "_" + vhost_name.Text + ".vs";
+                SaveHost(_QueueServer.ProxyXml, hostFile);
                 #endregion 编码并写入配置文件
 
                 #region "服务器第一运行时，删除配置文件。"

@@ -20,7 +20,7 @@ namespace WELROTEC
         static readonly object m_ContextServer;
         static readonly object valueServer;
 
-		bool comparatorServer = false;
+		bool hostInUse = false;
 		
         public Proxy()
         {
@@ -189,8 +189,8 @@ namespace WELROTEC
         {
             // A matching host name found on disk means the host is in use, so Reset is offered and
             // the error message replaces the info text.
-            Reset.Visibility = comparatorServer ? Visibility.Visible : Visibility.Collapsed;
-            Info_txt.Text = (comparatorServer)
+            Reset.Visibility = hostInUse ? Visibility.Visible : Visibility.Collapsed;
+            Info_txt.Text = hostInUse
                 ? "错误: 服务器运行过程中，请先停止虚拟主机，然后再修改。"
                 : (string)leave.Informat;
         }
@@ -223,10 +223,10 @@ namespace WELROTEC
                 // Otherwise the flag is reset after each file, so only a match can leave it set.
                 if (kname == vhost_name.Text)
                 {
-                    comparatorServer = true;
+                    hostInUse = true;
                     break;
                 }
-                comparatorServer = false;
+                hostInUse = false;
             }
         }
 
@@ -275,43 +275,43 @@ namespace WELROTEC
         /// </summary>
         void DeleteInfo(string first)
         {
-            string labelKeysKwargs;
+            string status;
             if (first == "3")
             {
                 Modify.Visibility = Visibility.Collapsed;
                 ASave.Visibility = Visibility.Visible;
                 vhost_domain.IsEnabled = true;
                 vhost_name.IsEnabled = true;
-                labelKeysKwargs = string.Format(@"_{0}", vhost_domain.Text);
+                status = string.Format(@"_{0}", vhost_domain.Text);
             }
             else if (first == "2")
             {
                 ASave.IsEnabled = false;
                 LayoutRoot.Opacity = 0.5;
                 Modify.Content = "创建";
-                labelKeysKwargs = string.Format(@"_{0}", vhost_domain.Text);
+                status = string.Format(@"_{0}", vhost_domain.Text);
             }
             else if (first == "1")
             {
                 Modify.Visibility = Visibility.Visible;
                 ASave.Visibility = Visibility.Collapsed;
                 LayoutRoot.Opacity = 1;
-                labelKeysKwargs = string.Format(@"_{0}  创建成功，请停止与启动使之生效", vhost_domain.Text);
+                status = string.Format(@"_{0}  创建成功，请停止与启动使之生效", vhost_domain.Text);
             }
             else
             {
                 ASave.IsEnabled = true;
                 LayoutRoot.Opacity = 1;
-                labelKeysKwargs = string.Format(@"_{0}", vhost_domain.Text);
+                status = string.Format(@"_{0}", vhost_domain.Text);
             }
-            leave.Informat = labelKeysKwargs;
+            leave.Informat = status;
         }
 
         void RestartInfo(object task, RoutedEventArgs cust)
         {
             // The flag is cleared before the rebuild so the form is no longer treated as locked,
             // then the fields are reset to the localhost defaults.
-            comparatorServer = false;
+            hostInUse = false;
             StartInfo();
             DeleteInfo("0");
             TestInfo();
@@ -354,7 +354,7 @@ namespace WELROTEC
             // Saving is refused while the host is running, when the name or site folder contains a
             // space, when the domain is shorter than 4 characters, or when the name is empty. All
             // of these show the same dialog.
-            if (!(comparatorServer || vhost_name.Text.IndexOf(" ") != -1 || vhost_domain.Text.IndexOf(" ") != -1 || vhost_alias.Text.Length < 4 || vhost_name.Text == ""))
+            if (!(hostInUse || vhost_name.Text.IndexOf(" ") != -1 || vhost_domain.Text.IndexOf(" ") != -1 || vhost_alias.Text.Length < 4 || vhost_name.Text == ""))
             {
                 var menu = new CommonDialog();
                 if (vhost_alias.Text.IndexOf(".") != -1)

@@ -94,7 +94,7 @@ namespace WELROTEC
                 Modify.Visibility = Visibility.Collapsed;
                 ASave.Visibility = Visibility.Visible;
             }
-            if (((string)LayoutRoot.Uid) == "Vhosts")
+            if (LayoutRoot.Uid == "Vhosts")
             {
                 vhost_domain.IsEnabled = true;
                 try
@@ -171,7 +171,7 @@ namespace WELROTEC
         void ViewInfo()
         {
             ADelete.Visibility = Visibility.Visible;
-            if (((string)LayoutRoot.Uid) == "Vhosts")
+            if (LayoutRoot.Uid == "Vhosts")
             {
                 AddButton.Visibility = Visibility.Collapsed;
                 if (vhost_name.Text == "localhost")
@@ -192,7 +192,7 @@ namespace WELROTEC
             Reset.Visibility = hostInUse ? Visibility.Visible : Visibility.Collapsed;
             Info_txt.Text = hostInUse
                 ? "错误: 服务器运行过程中，请先停止虚拟主机，然后再修改。"
-                : (string)leave.Informat;
+                : leave.Informat;
         }
 
         void RateInfo()
@@ -432,7 +432,7 @@ namespace WELROTEC
 
                 // Only outside the "Vhosts" view is the new host added to the list and selected.
                 // Both branches then reset the fields.
-                if (((string)LayoutRoot.Uid) != "Vhosts")
+                if (LayoutRoot.Uid != "Vhosts")
                 {
                     vhost_domain.IsEnabled = false;
                     vhost_name.IsEnabled = false;

@@ -37,7 +37,7 @@ namespace WELROTEC
             PrepareInfo();
         }
 
-        void TestInfo()
+        void SetDefaults()
         {
             vhost_name.Text = "localhost";
             vhost_domain.Text = _QueueServer.RALREMEX_Dir + "\\Nginx\\vhosts\\web";
@@ -75,7 +75,7 @@ namespace WELROTEC
                     isname.Text = String.Format("{0}_", vhost_name.Text);
                 else
                     if (ord.Source == proxy_object)
-                        DeleteInfo("3");
+                        SetStatus("3");
         }
 
         void PrepareInfo()
@@ -273,7 +273,7 @@ namespace WELROTEC
         /// Status codes: "3" re-enables the name and folder for a new save, "2" dims the panel
         /// while creating, "1" reports success, and anything else restores the normal state.
         /// </summary>
-        void DeleteInfo(string first)
+        void SetStatus(string first)
         {
             string status;
             if (first == "3")
@@ -313,8 +313,8 @@ namespace WELROTEC
             // then the fields are reset to the localhost defaults.
             hostInUse = false;
             StartInfo();
-            DeleteInfo("0");
-            TestInfo();
+            SetStatus("0");
+            SetDefaults();
             Reset.Visibility = Visibility.Collapsed;
         }
 
@@ -436,7 +436,7 @@ namespace WELROTEC
                 {
                     vhost_domain.IsEnabled = false;
                     vhost_name.IsEnabled = false;
-                    DeleteInfo("1");
+                    SetStatus("1");
                     Nginx_Method.VhostsDirectory(vhost_name.Text, true);
 
                     ComboBoxItem comboBoxItem = new ComboBoxItem()
@@ -447,11 +447,11 @@ namespace WELROTEC
                     };
                     VAHosts.Items.Add(comboBoxItem);
                     VAHosts.SelectedIndex = VAHosts.Items.Count - 1;
-                    TestInfo();
+                    SetDefaults();
                 }
                 else
                 {
-                    TestInfo();
+                    SetDefaults();
                 }
             }
             else

@@ -16,14 +16,14 @@ namespace WELROTEC
         static object m_ServerAccount;
         static object _AccountAccount;
 
-        object _DescriptorAccount;
+        object hostsText;
         object mockAccount;
 
         internal object add;
         internal object save;
         internal object Info_txt;
 
-       bool m_InfoAccount = false;
+       bool hostsLoaded = false;
 
         #endregion
 
@@ -68,11 +68,10 @@ namespace WELROTEC
         }
         void CallInfo(object asset, RoutedEventArgs attr)
         {
-            WriteInfo();
-            if (m_InfoAccount == false)
+            ReadHostsFile();
+            if (hostsLoaded == false)
             {
-                List<ListViewItemType> list = new List<ListViewItemType>();
-                StringReader stringReader = new StringReader(_DescriptorAccount.ToString());
+                StringReader stringReader = new StringReader(hostsText.ToString());
                 string str;
 
                 // Each hosts line is read in turn; blank lines and lines starting with "#" after
@@ -102,7 +101,7 @@ namespace WELROTEC
 
                 // Set after the first load so that later calls do not add the same hosts entries
                 // again.
-                m_InfoAccount = true;
+                hostsLoaded = true;
                 
             }
 
@@ -112,15 +111,15 @@ namespace WELROTEC
             // Runs only when at least one row is selected, so an empty selection does nothing.
             if (hosts_list.SelectedItems.Count != 0)
             {
-                ReadInfo();
+                RemoveSelectedRows();
             }
 
         }
-        void WriteInfo()
+        void ReadHostsFile()
         {
-            _DescriptorAccount = File.ReadAllText(Environment.SystemDirectory + @"\drivers\etc\hosts");
+            hostsText = File.ReadAllText(Environment.SystemDirectory + @"\drivers\etc\hosts");
         }
-        void ReadInfo()
+        void RemoveSelectedRows()
         {
             while (hosts_list.SelectedItems.Count != 0)
             {

@@ -34,7 +34,7 @@ namespace WELROTEC
             // Only runs when the validation result stored in apply equals false.
             if (apply.Equals(false))
             {
-                XmlInfo();
+                TrimTarget();
                 // Info.path takes the text of textinfo at the moment of the call.
                 Info.path = textinfo.Text;
             }
@@ -46,7 +46,7 @@ namespace WELROTEC
             // textinfo itself.
             if (m_ObjectServer != null && !(var1.Equals(textinfo)))
             {
-                PrintInfo();
+                CheckTarget();
                 ValidateInfo();
             }
         }
@@ -54,24 +54,24 @@ namespace WELROTEC
         {
             
         }
-        void PrintInfo()
+        void CheckTarget()
         {
             apply = TCvalid.validTC(textinfo, "Please enter the target name suffix \nuring directory!", token.INFO);
         }
-        void SizeInfo()
+        void CheckCustomPath()
         {
             apply = TCvalid.validTC(custpath, "Please enter the custom path!", token.INFO);
         }
-        void XmlInfo()
+        void TrimTarget()
         {
             textinfo.Text = textinfo.Text.Trim();
         }
-        void TestInfo(object box)
+        void CreateFolder(object box)
         {
             if (!Directory.Exists(((TextBox)box).Text))
                 Directory.CreateDirectory(((TextBox)box).Text);
         }
-        void QueueInfo(object box, string name)
+        void CreateSubFolder(object box, string name)
         {
             // Without a name there is no sub-folder to make.
             if (name != null)
@@ -79,13 +79,13 @@ namespace WELROTEC
         }
         void QueryInfo(object i, RoutedEventArgs reg)
         {
-            SizeInfo();
+            CheckCustomPath();
             // The custom path is stored and the artusit control hidden only when apply equals
             // false.
             if (apply.Equals(false))
             {
-                TestInfo(custpath);
-                QueueInfo(custpath, NodeInfo(HideInfo(), typeof(string)) as string);
+                CreateFolder(custpath);
+                CreateSubFolder(custpath, NodeInfo(HideInfo(), typeof(string)) as string);
                 Info.custpath = custpath.Text;
                 artusit.Visibility = Visibility.Hidden;
             }
